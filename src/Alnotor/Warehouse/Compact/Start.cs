@@ -78,6 +78,14 @@ namespace Alnotor.Warehouse.Compact
 						}
 						MainApp.ArgumentsAppInstanceId = args[i + 1].Trim(new[] { ' ', '"', '\'' });
 						break;
+					// "/user" takes the next argument as the id of the user to log in, as "/id" does.
+					case "/user":
+						if (i == args.Length - 1)
+						{
+							break;
+						}
+						MainApp.ArgumentsAutoLoginUserId = args[i + 1].Trim(new[] { ' ', '"', '\'' });
+						break;
 				}
 			}
 
