@@ -49,7 +49,6 @@ namespace Alnotor.CompactForms
 					if (i == (int)defaultButton / (int)MessageBoxDefaultButton.Button2)
 					{
 						dialog.AcceptButton = button;
-						dialog.ActiveControl = button;
 					}
 				}
 				System.Windows.Forms.Label label = new System.Windows.Forms.Label();

@@ -11,7 +11,7 @@ namespace Alnotor.CompactForms
 	/// </summary>
 	public class TextBlock : LinkLabel
 	{
-		private static readonly Regex urlPattern = new Regex(@"https?://[^\s""'<>]+");
+		private static readonly Regex urlPattern = new Regex(@"https?://[^\s""'<>]*[^\s""'<>.,:;!?)]");
 
 		/// <summary>
 		/// Raised with the url of the clicked link and the action "open".
