@@ -106,18 +106,32 @@ namespace WHClient.Tests
 			typeof(FormStack).GetField("Closed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			typeof(TextBlock).GetField("OnUrlDirection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			FormStack.Session.Clear();
+			((System.Collections.IList)typeof(FormStack).GetField("stack", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			BarcodeLoginForm.IsForceAuth = false;
 			MainApp.ArgumentsAppInstanceId = MainApp.ArgumentsAutoLoginUserId = null;
 			MainApp.CurrentApp = null;
 			Queue<Step> queue = new Queue<Step>(steps);
 			Exception error = null;
-			Thread program = new Thread(() => Start.Main(args));
+			// Forms that earlier runs left open (Mono does not close owned forms with the owner).
+			Form[] left = OpenForms();
+			Thread program = new Thread(() =>
+			{
+				try
+				{
+					Start.Main(args);
+				}
+				catch (ObjectDisposedException)
+				{
+					// Mono's Application.Run throws when the base form closes within its OnLoad
+					// (the update path); Start's cleanup has run by then.
+				}
+			});
 			program.IsBackground = true;
 			program.Start();
 			DateTime end = DateTime.Now.AddSeconds(20);
 			while (error == null && !program.Join(100))
 			{
-				Form form = queue.Count == 0 ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType() == queue.Peek().Form);
+				Form form = queue.Count == 0 ? null : OpenForms().LastOrDefault(f => f.Visible && f.GetType() == queue.Peek().Form && !left.Contains(f));
 				if (form != null)
 				{
 					// The step runs on the program's thread; a step that opens a modal form goes
@@ -140,11 +154,27 @@ namespace WHClient.Tests
 					end = DateTime.Now.AddSeconds(20);
 				}
 				if (DateTime.Now > end)
-					error = new TimeoutException("Still running; steps left: " + queue.Count);
+					error = new TimeoutException("Still running; steps left: " + queue.Count + "; forms: "
+						+ string.Join(", ", OpenForms().Where(f => f.Visible).Select(f => f.GetType().Name)));
 			}
 			if (error != null)
 				throw new Exception("Run failed", error);
 			Assert.Empty(queue);
+		}
+
+		/// <summary>
+		/// The open forms; none while the program's thread changes the list.
+		/// </summary>
+		private static Form[] OpenForms()
+		{
+			try
+			{
+				return Application.OpenForms.Cast<Form>().ToArray();
+			}
+			catch (InvalidOperationException)
+			{
+				return new Form[0];
+			}
 		}
 
 		public static void Run(params Step[] steps)
