@@ -39,14 +39,17 @@ namespace Alnotor.CompactForms
 				FlowLayoutPanel buttonPanel = new FlowLayoutPanel();
 				buttonPanel.Dock = DockStyle.Bottom;
 				buttonPanel.AutoSize = true;
+				int defaultIndex = (int)defaultButton / (int)MessageBoxDefaultButton.Button2;
 				for (int i = 0; i < results.Length; i++)
 				{
 					Button button = new Button();
 					button.AutoSize = true;
 					button.Text = LR.Get(buttonTexts[i]);
 					button.DialogResult = results[i];
+					// The default button takes the first tab stop, and so the focus.
+					button.TabIndex = i == defaultIndex ? 0 : i + 1;
 					buttonPanel.Controls.Add(button);
-					if (i == (int)defaultButton / (int)MessageBoxDefaultButton.Button2)
+					if (i == defaultIndex)
 					{
 						dialog.AcceptButton = button;
 					}

@@ -94,6 +94,7 @@ namespace Alnotor.Warehouse.Compact
 			// 
 			this.valueBox.Dock = System.Windows.Forms.DockStyle.Top;
 			this.valueBox.Name = "valueBox";
+			this.valueBox.TabIndex = 0;
 			// 
 			// okButton
 			// 

@@ -88,6 +88,7 @@ namespace Alnotor.Warehouse.Compact
 			// 
 			this.userBox.Dock = System.Windows.Forms.DockStyle.Top;
 			this.userBox.Name = "userBox";
+			this.userBox.TabIndex = 0;
 			// 
 			// passwordLabel
 			// 
@@ -100,6 +101,7 @@ namespace Alnotor.Warehouse.Compact
 			this.passwordBox.Dock = System.Windows.Forms.DockStyle.Top;
 			this.passwordBox.Name = "passwordBox";
 			this.passwordBox.PasswordChar = '*';
+			this.passwordBox.TabIndex = 1;
 			// 
 			// messageLabel
 			// 
