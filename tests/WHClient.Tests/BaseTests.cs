@@ -106,10 +106,7 @@ namespace WHClient.Tests
 			Reset("askAboutAutorun=true");
 			Base("b", TwoUsers, "clientVersion='99.0' updateUrl='http://localhost/u'");
 			Run(new[] { "/id", "b" });
-			string log = Path.Combine(Dir, "launched.log");
-			for (int i = 0; i < 100 && !File.Exists(log); i++)
-				System.Threading.Thread.Sleep(100);
-			Assert.Equal("Alnotor.UpdateClient.exe http://localhost/u", File.ReadAllText(log).Trim());
+			Assert.Equal("Alnotor.UpdateClient.exe http://localhost/u", Launched());
 		}
 
 		[Fact]

@@ -112,8 +112,6 @@ namespace WHClient.Tests
 			MainApp.CurrentApp = null;
 			Queue<Step> queue = new Queue<Step>(steps);
 			Exception error = null;
-			// Forms that earlier runs left open (Mono does not close owned forms with the owner).
-			Form[] left = OpenForms();
 			Thread program = new Thread(() =>
 			{
 				try
@@ -125,13 +123,16 @@ namespace WHClient.Tests
 					// Mono's Application.Run throws when the base form closes within its OnLoad
 					// (the update path); Start's cleanup has run by then.
 				}
+				// Mono does not close owned forms with their owner: close what this run left.
+				foreach (Form form in OpenForms().Where(f => !f.IsDisposed && !f.InvokeRequired))
+					form.Dispose();
 			});
 			program.IsBackground = true;
 			program.Start();
 			DateTime end = DateTime.Now.AddSeconds(20);
 			while (error == null && !program.Join(100))
 			{
-				Form form = queue.Count == 0 ? null : OpenForms().LastOrDefault(f => f.Visible && f.GetType() == queue.Peek().Form && !left.Contains(f));
+				Form form = queue.Count == 0 ? null : OpenForms().LastOrDefault(f => f.Visible && f.GetType() == queue.Peek().Form);
 				if (form != null)
 				{
 					// The step runs on the program's thread; a step that opens a modal form goes
@@ -160,6 +161,18 @@ namespace WHClient.Tests
 			if (error != null)
 				throw new Exception("Run failed", error);
 			Assert.Empty(queue);
+		}
+
+		/// <summary>
+		/// What the stand-in programs have written to launched.log, waiting for it up to 10 s.
+		/// </summary>
+		public static string Launched()
+		{
+			string log = Path.Combine(Dir, "launched.log");
+			for (int i = 0; i < 100 && (!File.Exists(log) || new FileInfo(log).Length == 0); i++)
+				Thread.Sleep(100);
+			Thread.Sleep(100);
+			return File.ReadAllText(log).Trim();
 		}
 
 		/// <summary>

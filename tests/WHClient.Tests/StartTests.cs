@@ -102,10 +102,7 @@ namespace WHClient.Tests
 					.Invoke(text, new object[] { new LinkLabelLinkClickedEventArgs(text.Links[0]) });
 				Press(form, "closeButton");
 			}));
-			string log = Path.Combine(Dir, "launched.log");
-			for (int i = 0; i < 100 && !File.Exists(log); i++)
-				System.Threading.Thread.Sleep(100);
-			Assert.Equal("IExplore.exe https://localhost/help", File.ReadAllText(log).Trim());
+			Assert.Equal("IExplore.exe https://localhost/help", Launched());
 		}
 
 		[Fact]
