@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using Alnotor.CompactForms;
 using Alnotor.Warehouse;
@@ -18,17 +17,12 @@ namespace WHClient.Tests
 		// u's password is "1".
 		private const string TwoUsers = "<user id='u' password='c4ca4238a0b923820dcc509a6f75849b' warehouses='w'/><user id='v' password='' warehouses='w'/><warehouse id='w' name='W'/>";
 
-		private static Step Names<T>(string list, params string[] names) where T : Form
-		{
-			return On<T>(form => Assert.Equal(names, ((ListBox)Find(form, list)).Items.Cast<object>().Select(item => ((ListBox)Find(form, list)).GetItemText(item))));
-		}
-
 		[Fact]
 		public void NoBaseShowsAnEmptyListAndClosingItExits()
 		{
 			Reset();
 			Directory.Delete(Path.Combine(Dir, "Apps", "demo"), true);
-			Run(Names<AppSelectionForm>("appList"), Press<AppSelectionForm>("closeButton"));
+			Run(On<AppSelectionForm>(form => Assert.Empty(Items(form, "appList"))), Press<AppSelectionForm>("closeButton"));
 			Assert.True((bool)FormStack.Session["EndApp"]);
 		}
 
@@ -37,8 +31,11 @@ namespace WHClient.Tests
 		{
 			Reset();
 			Base("b", TwoUsers);
-			Run(Names<AppSelectionForm>("appList", "b", "Склад"),
-				On<AppSelectionForm>(form => ((ListBox)Find(form, "appList")).SelectedIndex = 0),
+			Run(On<AppSelectionForm>(form =>
+				{
+					Assert.Equal(new[] { "b", "Склад" }, Items(form, "appList"));
+					((ListBox)Find(form, "appList")).SelectedIndex = 0;
+				}),
 				Press<AppSelectionForm>("okButton"),
 				Press<BarcodeLoginForm>("exitButton"));
 			Assert.Equal("b", MainApp.CurrentApp.Id);

@@ -15,12 +15,6 @@ namespace WHClient.Tests
 	/// </summary>
 	public class MainFormTests
 	{
-		private static string[] Items(Form form, string list)
-		{
-			ListBox box = (ListBox)Find(form, list);
-			return box.Items.Cast<object>().Select(box.GetItemText).ToArray();
-		}
-
 		[Fact]
 		public void UserWithoutWarehouseIsToldAndTheProgramCloses()
 		{

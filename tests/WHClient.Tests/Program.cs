@@ -92,6 +92,12 @@ namespace WHClient.Tests
 			return null;
 		}
 
+		public static string[] Items(Form form, string list)
+		{
+			ListBox box = (ListBox)Find(form, list);
+			return box.Items.Cast<object>().Select(box.GetItemText).ToArray();
+		}
+
 		public static string Text(Form form, string name)
 		{
 			return Find(form, name).Text;
