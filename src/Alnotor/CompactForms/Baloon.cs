@@ -16,7 +16,6 @@ namespace Alnotor.CompactForms
 			Form notice = new Form();
 			notice.FormBorderStyle = FormBorderStyle.None;
 			notice.ShowInTaskbar = false;
-			notice.TopMost = true;
 			notice.StartPosition = FormStartPosition.CenterScreen;
 			notice.ClientSize = new Size(220, 60);
 			notice.BackColor = SystemColors.Info;
@@ -33,7 +32,10 @@ namespace Alnotor.CompactForms
 				timer.Dispose();
 				notice.Close();
 			};
+			notice.TopMost = true;
 			notice.Show();
+			// Raised again once the caller has shown what follows it.
+			notice.BeginInvoke((MethodInvoker)notice.BringToFront);
 			timer.Start();
 		}
 	}
