@@ -124,7 +124,7 @@ namespace Alnotor.Warehouse.Compact
                     if (key1 != null)
                     {
                         // убираем кнопку хардварного ввызова меню пуск
-                         key1.SetValue("HardwareStartKeyEnabled", 1);
+                         key1.SetValue("HardwareStartKeyEnabled", 0);
                     }
                 }
 

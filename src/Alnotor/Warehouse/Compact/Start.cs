@@ -53,7 +53,7 @@ namespace Alnotor.Warehouse.Compact
 
 			System.Version ver = System.Environment.Version;
 
-			if (ver.Major < 2 && ver.Minor < 0)
+			if (ver.Major < 2)
 			{
 				System.Windows.Forms.MessageBox.Show(Alnotor.LR.Get("Не установлен .NET Compact Framework 2.0 SP2."));
 				return;
@@ -130,7 +130,7 @@ namespace Alnotor.Warehouse.Compact
 					{
 						if (regKey != null)
 						{
-							regKey.SetValue("HardwareStartKeyEnabled", 0);
+							regKey.SetValue("HardwareStartKeyEnabled", 1);
 						}
 					}
 					finally
