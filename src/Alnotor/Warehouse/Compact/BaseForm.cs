@@ -117,7 +117,7 @@ namespace Alnotor.Warehouse.Compact
             {
                 if (Alnotor.NativeMethods.SetForegroundWindow(Handle))
                 {
-                    Alnotor.NativeMethods.SHFullScreen(Handle, 32);
+                    Alnotor.NativeMethods.SHFullScreen(Handle, FullScreen.SHFS_HIDESTARTICON);
                 }
                 using (Microsoft.Win32.RegistryKey key1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Shell\\BubbleTiles", true))
                 {

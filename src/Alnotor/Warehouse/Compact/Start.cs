@@ -119,7 +119,7 @@ namespace Alnotor.Warehouse.Compact
 					Alnotor.CompactForms.BarControl.ShowStartButton();
 					Alnotor.CompactForms.BarControl.ShowSIP();
 					Alnotor.CompactForms.BarControl.ShowTaskBar();
-					Alnotor.NativeMethods.SHFullScreen(System.IntPtr.Zero, 16);
+					Alnotor.NativeMethods.SHFullScreen(System.IntPtr.Zero, Alnotor.CompactForms.FullScreen.SHFS_SHOWSTARTICON);
 					System.IntPtr tray = Alnotor.NativeMethods.FindWindow("HHTaskBar", null);
 					if (tray != System.IntPtr.Zero)
 					{
