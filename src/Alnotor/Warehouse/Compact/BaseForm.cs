@@ -225,10 +225,8 @@ namespace Alnotor.Warehouse.Compact
 
             if (info != null)
             {
-                string documentsPath = "";
-
                 // ищем путь
-                documentsPath = info.GetDocumentsPath();
+                string documentsPath = info.GetDocumentsPath();
 
                 Splash.SetLogo(info.AppId, documentsPath);
 

@@ -63,10 +63,7 @@ namespace Alnotor.Warehouse.Compact
 			}
 			catch { }
 			label3.Text = Alnotor.LR.Get("подождите");
-			Type ClientType = typeof(MainApp);
-			string version = "";
-			version = ClientType.Assembly.GetName().Version.ToString();
-			versionlabel.Text = version;
+			versionlabel.Text = typeof(MainApp).Assembly.GetName().Version.ToString();
 		}
 		protected override void OnLoad(EventArgs e)
 		{

@@ -44,8 +44,7 @@ namespace Alnotor.Warehouse.Compact
 
 		private static void Main2(string[] args)
 		{
-			string currentDirectory = string.Empty;
-			currentDirectory = Alnotor.Common.Helper.GetCurrentDirectory();
+			string currentDirectory = Alnotor.Common.Helper.GetCurrentDirectory();
 			// Language strings load first because every later message goes through LR.Get.
 			Alnotor.LR.Initialize(System.IO.Path.Combine(currentDirectory, "lang.txt"));
 
@@ -137,7 +136,7 @@ namespace Alnotor.Warehouse.Compact
 					{
 						if (regKey != null)
 						{
-							((IDisposable)regKey).Dispose();
+							regKey.Dispose();
 						}
 					}
 				}
@@ -164,7 +163,7 @@ namespace Alnotor.Warehouse.Compact
 			}
 			else
 			{
-				var app = ActionsApplication.Current as ActionsApplication;
+				var app = ActionsApplication.Current;
 				if (app != null && app.Working)
 				{
 					var t = new System.Threading.Thread(() => app.Stop(new ActionEventArgs("", ApplicationState.Error)));
