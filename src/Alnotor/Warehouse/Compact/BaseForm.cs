@@ -1130,21 +1130,21 @@ namespace Alnotor.Warehouse.Compact
                     return this;
                 }
 
-                return FindFC(this.Controls);
+                return FindFocusedControl(this.Controls);
             }
         }
 
-        private Control FindFC(Control.ControlCollection cols)
+        private Control FindFocusedControl(Control.ControlCollection cols)
         {
             Control ctrl;
-            foreach (Control ctrldum in cols)
+            foreach (Control child in cols)
             {
-                if (ctrldum.Focused)
+                if (child.Focused)
                 {
-                    return ctrldum;
+                    return child;
                 }
 
-                ctrl = FindFC(ctrldum.Controls);
+                ctrl = FindFocusedControl(child.Controls);
 
                 if (ctrl != null)
                 {

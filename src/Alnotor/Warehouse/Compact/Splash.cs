@@ -19,8 +19,8 @@ namespace Alnotor.Warehouse.Compact
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.PictureBox logoBox;
 		private System.Windows.Forms.Label versionlabel;
-		private System.Windows.Forms.Label label4;
-		private System.Windows.Forms.Label label3;
+		private System.Windows.Forms.Label copyrightLabel;
+		private System.Windows.Forms.Label waitLabel;
 
 		public Splash()
 		{
@@ -62,7 +62,7 @@ namespace Alnotor.Warehouse.Compact
 				this.BackColor = (logoBox.Image as Bitmap).GetPixel(0, 0);
 			}
 			catch { }
-			label3.Text = Alnotor.LR.Get("подождите");
+			waitLabel.Text = Alnotor.LR.Get("подождите");
 			versionlabel.Text = typeof(MainApp).Assembly.GetName().Version.ToString();
 		}
 		protected override void OnLoad(EventArgs e)
@@ -163,8 +163,8 @@ namespace Alnotor.Warehouse.Compact
 		{
 			this.logoBox = new System.Windows.Forms.PictureBox();
 			this.versionlabel = new System.Windows.Forms.Label();
-			this.label4 = new System.Windows.Forms.Label();
-			this.label3 = new System.Windows.Forms.Label();
+			this.copyrightLabel = new System.Windows.Forms.Label();
+			this.waitLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
 			// logoBox
@@ -186,28 +186,28 @@ namespace Alnotor.Warehouse.Compact
 			this.versionlabel.Size = new System.Drawing.Size(70, 20);
 			this.versionlabel.Text = "2.6.00001";
 			// 
-			// label4
+			// copyrightLabel
 			// 
-			this.label4.Anchor = (System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+			this.copyrightLabel.Anchor = (System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
 						| System.Windows.Forms.AnchorStyles.Right));
-			this.label4.Font = new System.Drawing.Font("Tahoma", 7.5F, System.Drawing.FontStyle.Bold);
-			this.label4.Location = new System.Drawing.Point(73, 459);
-			this.label4.Name = "label4";
-			this.label4.Size = new System.Drawing.Size(564, 20);
-			this.label4.Text = "© 2005-2020, Alnotor Soft";
-			this.label4.TextAlign = System.Drawing.ContentAlignment.TopRight;
+			this.copyrightLabel.Font = new System.Drawing.Font("Tahoma", 7.5F, System.Drawing.FontStyle.Bold);
+			this.copyrightLabel.Location = new System.Drawing.Point(73, 459);
+			this.copyrightLabel.Name = "copyrightLabel";
+			this.copyrightLabel.Size = new System.Drawing.Size(564, 20);
+			this.copyrightLabel.Text = "© 2005-2020, Alnotor Soft";
+			this.copyrightLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
 			// 
-			// label3
+			// waitLabel
 			// 
-			this.label3.Anchor = (System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+			this.waitLabel.Anchor = (System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
 						| System.Windows.Forms.AnchorStyles.Right));
-			this.label3.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold);
-			this.label3.ForeColor = System.Drawing.Color.DarkRed;
-			this.label3.Location = new System.Drawing.Point(3, 439);
-			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(634, 20);
-			this.label3.Text = Alnotor.LR.Get("подождите");
-			this.label3.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+			this.waitLabel.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold);
+			this.waitLabel.ForeColor = System.Drawing.Color.DarkRed;
+			this.waitLabel.Location = new System.Drawing.Point(3, 439);
+			this.waitLabel.Name = "waitLabel";
+			this.waitLabel.Size = new System.Drawing.Size(634, 20);
+			this.waitLabel.Text = Alnotor.LR.Get("подождите");
+			this.waitLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
 			// 
 			// Splash
 			// 
@@ -217,8 +217,8 @@ namespace Alnotor.Warehouse.Compact
 			this.BackColor = System.Drawing.SystemColors.Window;
 			this.ClientSize = new System.Drawing.Size(640, 480);
 			this.ControlBox = false;
-			this.Controls.Add(this.label3);
-			this.Controls.Add(this.label4);
+			this.Controls.Add(this.waitLabel);
+			this.Controls.Add(this.copyrightLabel);
 			this.Controls.Add(this.versionlabel);
 			this.Controls.Add(this.logoBox);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
