@@ -12,7 +12,7 @@ using static WHClient.Tests.Program;
 namespace WHClient.Tests
 {
 	/// <summary>
-	/// The start, the settings and the base form (the build issue's jobs).
+	/// The start, the settings and the base form.
 	/// </summary>
 	public class StartTests
 	{
